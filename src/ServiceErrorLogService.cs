@@ -37,7 +37,7 @@ namespace HealthyPlusLog
             model.DateLogTo ??= new DateTime(now.Year, now.Month, DateTime.DaysInMonth(now.Year, now.Month));
 
             model.DateLogFrom = DateTimeHelper.ChangeTime(model.DateLogFrom, 0, 0, 0, 0);
-            model.DateLogTo = DateTimeHelper.ChangeTime(model.DateLogTo, 23, 59, 59, 0);
+            model.DateLogTo = DateTimeHelper.ChangeTime(model.DateLogTo, 23, 59, 59, 999);
 
             var filterBuilder = Builders<ServiceErrorLog>.Filter;
             var filters = new List<FilterDefinition<ServiceErrorLog>>();
@@ -89,7 +89,7 @@ namespace HealthyPlusLog
 
             if (model.DateLogTo.HasValue)
             {
-                filters.Add(filterBuilder.Lt("dateLog", model.DateLogTo.Value.ToUniversalTime()));
+                filters.Add(filterBuilder.Lte("dateLog", model.DateLogTo.Value.ToUniversalTime()));
             }
 
             var combinedFilter = filterBuilder.And(filters);

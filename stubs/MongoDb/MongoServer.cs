@@ -2,7 +2,7 @@
 // It speaks the wire protocol on 127.0.0.1 (OP_QUERY for the first isMaster, OP_MSG after) and keeps its
 // collections in memory. It covers what the driver sends for this service: hello/isMaster, insert, find
 // (filter, sort, skip, limit), aggregate as CountDocuments sends it ($match then a counting $group) and
-// distinct. Filters: top-level fields ANDed, each an equality or $gte and $lt.
+// distinct. Filters: top-level fields ANDed, each an equality or $gte and $lte.
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -199,7 +199,7 @@ public static class MongoServer
             return operators.All(s => (value.BsonType == s.Value.BsonType || (value.IsNumeric && s.Value.IsNumeric)) && s.Name switch
             {
                 "$gte" => value.CompareTo(s.Value) >= 0,
-                "$lt" => value.CompareTo(s.Value) < 0,
+                "$lte" => value.CompareTo(s.Value) <= 0,
                 _ => throw new NotSupportedException(s.Name)
             });
         }));
