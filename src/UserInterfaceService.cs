@@ -33,12 +33,12 @@ namespace HealthyPlusLog
         public async Task<int> Get()
         {
             var key = GetUserInterfaceKey(_accessor.HttpContext);
-            var decodeUIThread = System.Convert.FromBase64String(key);
-            var decodedUI = Encoding.UTF8.GetString(decodeUIThread);
-            var decodedUIArray = decodedUI.Split(':');
-            var version = decodedUIArray[0];
-            var code = Guid.Parse(decodedUIArray[1]);
-            var secret = Guid.Parse(decodedUIArray[2]);
+            var decodedBytes = Convert.FromBase64String(key);
+            var decodedKey = Encoding.UTF8.GetString(decodedBytes);
+            var decodedKeyParts = decodedKey.Split(':');
+            var version = decodedKeyParts[0];
+            var code = Guid.Parse(decodedKeyParts[1]);
+            var secret = Guid.Parse(decodedKeyParts[2]);
 
             var userInterfaceKey = await _db.UserInterfaceKeys
                 .Include(s => s.UserInterfaceKeyClinic)
@@ -54,9 +54,7 @@ namespace HealthyPlusLog
                 throw new Exception("User Interface Key Must Contain One Clinic");
             }
 
-            var clinicId = userInterfaceKey.UserInterfaceKeyClinic.First().ClinicId;
-
-            return clinicId;
+            return userInterfaceKey.UserInterfaceKeyClinic.First().ClinicId;
         }
 
         /// <summary>
@@ -68,29 +66,29 @@ namespace HealthyPlusLog
         public async Task<bool> Check(int clinicId)
         {
             var key = GetUserInterfaceKey(_accessor.HttpContext);
-            var decodeUIThread = System.Convert.FromBase64String(key);
-            var decodedUI = Encoding.UTF8.GetString(decodeUIThread);
-            var decodedUIArray = decodedUI.Split(':');
-            var version = decodedUIArray[0];
-            var code = Guid.Parse(decodedUIArray[1]);
-            var secret = Guid.Parse(decodedUIArray[2]);
-            var userInterfaceKeyClinicId = decodedUIArray[3] == "null" ? Array.Empty<int>() : ConvertStringToArray(decodedUIArray[3]);
+            var decodedBytes = Convert.FromBase64String(key);
+            var decodedKey = Encoding.UTF8.GetString(decodedBytes);
+            var decodedKeyParts = decodedKey.Split(':');
+            var version = decodedKeyParts[0];
+            var code = Guid.Parse(decodedKeyParts[1]);
+            var secret = Guid.Parse(decodedKeyParts[2]);
+            var headerClinicIds = decodedKeyParts[3] == "null" ? Array.Empty<int>() : ConvertStringToArray(decodedKeyParts[3]);
 
-            var db = await _db.UserInterfaceKeys
+            var userInterfaceKey = await _db.UserInterfaceKeys
                 .Include(s => s.UserInterfaceKeyClinic)
                 .FirstOrDefaultAsync(s => s.Code == code && s.Secret == secret && s.IsDeleted == false) ?? throw new Exception("User Interface Key is wrong");
 
-            if (db.UserInterfaceKeyClinic.Count == 0)
+            if (userInterfaceKey.UserInterfaceKeyClinic.Count == 0)
             {
                 return true;
             }
 
-            if (db.UserInterfaceKeyClinic.FirstOrDefault(s => s.ClinicId == clinicId) == null)
+            if (userInterfaceKey.UserInterfaceKeyClinic.FirstOrDefault(s => s.ClinicId == clinicId) == null)
             {
                 throw new Exception("ClinicId From Token not Equal ClinicId in User Interface Key");
             }
 
-            if (userInterfaceKeyClinicId.Any(s => s == clinicId) == false)
+            if (headerClinicIds.Any(s => s == clinicId) == false)
             {
                 throw new Exception("ClinicId From UserInterfaceKey in Header not Equal ClinicId in Token");
             }
