@@ -1,4 +1,3 @@
-using HealthyPlusModel.TuningSection;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Http.Features;
@@ -18,11 +17,11 @@ public class UserInterfaceMiddleware
     /// Initializes a new instance of the <see cref="UserInterfaceMiddleware"/> class.
     /// </summary>
     /// <param name="next">The next middleware in the pipeline.</param>
-    /// <param name="FileURLRegexPattern">Regex pattern for file URLs to bypass checks.</param>
-    public UserInterfaceMiddleware(RequestDelegate next, string FileURLRegexPattern)
+    /// <param name="fileURLRegexPattern">Regex pattern for file URLs to bypass checks.</param>
+    public UserInterfaceMiddleware(RequestDelegate next, string fileURLRegexPattern)
     {
         _next = next;
-        _fileURLRegexPattern = FileURLRegexPattern;
+        _fileURLRegexPattern = fileURLRegexPattern;
     }
 
     /// <summary>
@@ -36,7 +35,7 @@ public class UserInterfaceMiddleware
         var attribute = endpoint?.Metadata.GetMetadata<AllowAnonymousAttribute>();
         var path = httpContext.Request.Path.ToString();
         var regexResult = Regex.IsMatch(path, _fileURLRegexPattern);
-        if (path.Contains("token", StringComparison.CurrentCultureIgnoreCase) | regexResult || attribute != null)
+        if (path.Contains("token", StringComparison.CurrentCultureIgnoreCase) || regexResult || attribute != null)
         {
             await _next(httpContext);
             return;
