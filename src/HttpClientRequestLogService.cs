@@ -4,9 +4,7 @@ using HealthyPlusCore.Models;
 using HealthyPlusLog.Model;
 using HealthyPlusModel;
 using HealthyPlusMongoDBModel;
-using HealthyPlusMongoDBModel.ErrorLog;
 using HealthyPlusMongoDBModel.HttpClientLog;
-using MongoDB.Bson;
 using MongoDB.Driver;
 
 namespace HealthyPlusLog
@@ -91,7 +89,7 @@ namespace HealthyPlusLog
 
             var res = new SearchResponseViewModel();
             res.Total = await MongoDb.RequestLogs.Find(combinedFilter).CountDocumentsAsync();
-            res.Data = await MongoDb.RequestLogs.Find(combinedFilter).SortByDescending(f => f.DateLog).Skip((model.Page - 1) * (model.RecordPerPage)).Limit(model.RecordPerPage).ToListAsync();
+            res.Data = await MongoDb.RequestLogs.Find(combinedFilter).SortByDescending(f => f.DateLog).Skip((model.Page - 1) * model.RecordPerPage).Limit(model.RecordPerPage).ToListAsync();
 
             return res;
         }

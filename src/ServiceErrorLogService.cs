@@ -5,7 +5,6 @@ using HealthyPlusLog.Model;
 using HealthyPlusModel;
 using HealthyPlusMongoDBModel;
 using HealthyPlusMongoDBModel.ErrorLog;
-using MongoDB.Bson;
 using MongoDB.Driver;
 
 namespace HealthyPlusLog
@@ -96,7 +95,7 @@ namespace HealthyPlusLog
 
             var res = new SearchResponseViewModel();
             res.Total = await MongoDb.ServiceErrorLogs.Find(combinedFilter).CountDocumentsAsync();
-            res.Data = await MongoDb.ServiceErrorLogs.Find(combinedFilter).SortByDescending(f => f.DateLog).Skip((model.Page - 1) * (model.RecordPerPage)).Limit(model.RecordPerPage).ToListAsync();
+            res.Data = await MongoDb.ServiceErrorLogs.Find(combinedFilter).SortByDescending(f => f.DateLog).Skip((model.Page - 1) * model.RecordPerPage).Limit(model.RecordPerPage).ToListAsync();
             return res;
         }
 

@@ -1,5 +1,4 @@
 using HealthyPlusModel;
-using HealthyPlusModel.TuningSection;
 using Microsoft.AspNetCore.Http;
 using Microsoft.EntityFrameworkCore;
 using System.Text;
