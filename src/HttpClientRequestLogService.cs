@@ -105,11 +105,11 @@ namespace HealthyPlusLog
             var userList = (await MongoDb.RequestLogs.DistinctAsync<string>("UserId", filter)).ToList();
             var clinicList = (await MongoDb.RequestLogs.DistinctAsync<int?>("ClinicId", filter)).ToList();
 
-            var combinedUsers = await LoadUsers(userList);
+            var users = await LoadUsers(userList);
             var clinics = await LoadClinics(clinicList);
             return new
             {
-                UserList = combinedUsers,
+                UserList = users,
                 ClinicList = clinics,
                 StatusCodeList = (await MongoDb.RequestLogs.DistinctAsync<int>("StatusCode", filter)).ToList(),
                 URLList = (await MongoDb.RequestLogs.DistinctAsync<string>("Url", filter)).ToList()

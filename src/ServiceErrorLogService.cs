@@ -108,11 +108,11 @@ namespace HealthyPlusLog
             var filter = Builders<ServiceErrorLog>.Filter.Empty;
             var userList = (await MongoDb.ServiceErrorLogs.DistinctAsync<string>("UserId", filter)).ToList();
             var clinicList = (await MongoDb.ServiceErrorLogs.DistinctAsync<int?>("ClinicId", filter)).ToList();
-            var combinedUsers = await LoadUsers(userList);
+            var users = await LoadUsers(userList);
             var clinics = await LoadClinics(clinicList);
             return new
             {
-                UserList = combinedUsers,
+                UserList = users,
                 ClinicList = clinics,
                 URLList = (await MongoDb.ServiceErrorLogs.DistinctAsync<string>("URL", filter)).ToList()
             };

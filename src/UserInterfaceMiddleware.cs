@@ -34,8 +34,8 @@ public class UserInterfaceMiddleware
         var endpoint = httpContext.Features.Get<IEndpointFeature>()?.Endpoint;
         var attribute = endpoint?.Metadata.GetMetadata<AllowAnonymousAttribute>();
         var path = httpContext.Request.Path.ToString();
-        var regexResult = Regex.IsMatch(path, _fileURLRegexPattern);
-        if (path.Contains("token", StringComparison.CurrentCultureIgnoreCase) || regexResult || attribute != null)
+        var isFileURL = Regex.IsMatch(path, _fileURLRegexPattern);
+        if (path.Contains("token", StringComparison.CurrentCultureIgnoreCase) || isFileURL || attribute != null)
         {
             await _next(httpContext);
             return;
